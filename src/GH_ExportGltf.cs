@@ -1,0 +1,42 @@
+using System;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using Rhino;
+
+namespace CORE.Toolbox.Grasshopper.Components
+{
+    // A Class to export meshes to a GLTF file
+    public class GH_ExportGltf : GH_Component
+    {
+        public GH_ExportGltf() : base("Export GLTF", "GLTF Out", "Description", Constants.ProjectName, "Files") { }
+        public override GH_Exposure Exposure => GH_Exposure.hidden;
+
+        protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+        {
+            pManager.AddMeshParameter("Meshes", "M", "The meshes to export", GH_ParamAccess.list);
+
+            pManager.AddTextParameter("Directory Path", "D", "The directory path to save the file", GH_ParamAccess.item); // D
+            pManager[1].Optional = true;
+
+            pManager.AddTextParameter("File Name", "N", "The new file name", GH_ParamAccess.item); // N
+            pManager[2].Optional = true;
+
+            pManager.AddBooleanParameter("Save", "S", "If true, the new file will be written or overwritten", GH_ParamAccess.item, false);
+            pManager[3].Optional = true;
+        }
+
+        protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+        {
+            pManager.AddTextParameter("File path", "P", "The new file path location", GH_ParamAccess.item);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            
+        }
+
+        protected override System.Drawing.Bitmap Icon => CORE.Toolbox.Grasshopper.Properties.Resources.LORVELOR_Files_GLTF_01;
+
+        public override Guid ComponentGuid => new Guid("39fe8559-3543-490f-8187-003bd206e92e");
+    }
+}
