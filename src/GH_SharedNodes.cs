@@ -52,10 +52,8 @@ namespace CORE.Toolbox.Grasshopper.Components
                 }
             }
             
-            // A zero tolerance merges only exactly equal points. Ends that are closer than tol but
-            // not equal stay as separate nodes, and each one gets its own branch with the same
-            // curves.
-            var culled = Point3d.CullDuplicates(points, 0.0);
+            // Ends closer than tol merge into one node, so they share one branch.
+            var culled = Point3d.CullDuplicates(points, tol);
             // If CullDuplicates returns null, the uncull list is kept.
             if (culled != null)
                 points = new List<Point3d>(culled);
