@@ -42,7 +42,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
       var ValidExtension = false;
       foreach (Constants.Extensions ext in Enum.GetValues(typeof(Constants.Extensions)))
       {
-        if (ext.ToString() == x) ValidExtension = true;
+        if ("." + ext.ToString().TrimStart('_') == x) ValidExtension = true;
       }
 
       if (!ValidExtension) return;
