@@ -37,8 +37,7 @@ namespace CORE.Toolbox.Grasshopper.Components
             // includes the empty string left when no GUID arrives.
             var currentId = new Guid(guid);
             var docObj = RhinoDoc.ActiveDoc.UpdateAttributes(currentId, att);
-            var geo = docObj.Geometry();
-            DA.SetData(0, geo);
+            DA.SetData(0, docObj?.ObjectId);
         }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.LORVELOR_Attr_Set_01;

@@ -125,12 +125,9 @@ namespace Rhino.DocObjects
 
     public class ObjRef
     {
-        readonly RhinoDoc doc;
-
-        public ObjRef(RhinoDoc doc, Guid id) { this.doc = doc; ObjectId = id; }
+        public ObjRef(RhinoDoc doc, Guid id) { ObjectId = id; }
 
         public Guid ObjectId { get; }
-        public GeometryBase Geometry() { return doc.Objects.FindId(ObjectId)?.Geometry; }
     }
 }
 
