@@ -147,7 +147,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Attributes
       Layer lay = RhinoDoc.ActiveDoc.Layers.FindIndex(att.LayerIndex);
 
       DA.SetData(0, att.Name);
-      DA.SetData(1, lay.Name);
+      DA.SetData(1, string.IsNullOrEmpty(att.LayerName) ? lay.Name : att.LayerName);
       DA.SetDataList(2, groups);
       DA.SetDataList(3, keys);
       DA.SetDataList(4, values);
