@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
 using Rhino;
@@ -32,7 +33,34 @@ namespace CORE.Toolbox.Grasshopper.Components
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            
+            // get the meshes
+            List<IGH_Goo> meshes = new List<IGH_Goo>();
+            if (!DA.GetDataList(0, meshes)) { return; }
+
+            // Use the user file-path as default
+            string filePath = string.Empty;
+            DA.GetData(1, ref filePath);
+
+            // use a default name
+            string fileName = DateTime.UtcNow.ToString("yyyy-dd-M_HH-mm-ss");
+            DA.GetData(2, ref fileName);
+
+            // Check for execution
+            bool execute = false;
+            if (!DA.GetData(3, ref execute)) { return; }
+
+            GhExtensions.VerifyPath(this, filePath);
+            string newFilePath = $"{filePath}\\{fileName}.gltf";
+
+            if (execute)
+            {
+                RhinoDoc newDocument = GhExtensions.CompileRhDoc(meshes, new List<Attribute>());
+                newDocument.Export(newFilePath);
+                newDocument.Dispose();
+
+                // Send back the path of the new GLTF file
+                DA.SetData(0, newFilePath);
+            }
         }
 
         protected override System.Drawing.Bitmap Icon => CORE.Toolbox.Grasshopper.Properties.Resources.LORVELOR_Files_GLTF_01;
