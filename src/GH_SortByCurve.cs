@@ -44,8 +44,8 @@ namespace CORE.Toolbox.Grasshopper.Components
             guideCurve.Domain = new Interval(0, 1);
 
             var t = 0.0;
-            // t is evaluated in each curve's own domain, not a normalised one. The default 0.5 is
-            // the midpoint only for curves with a 0 to 1 domain.
+            // t is normalised, so it is evaluated on each curve's domain as on the guide's. The
+            // default 0.5 is each curve's midpoint.
             DA.GetData(2, ref t);
 
             var distances = new List<double>();
@@ -55,7 +55,7 @@ namespace CORE.Toolbox.Grasshopper.Components
             var index = 0;
             foreach (var curve in crvList)
             {
-                var pt = curve.PointAt(t);
+                var pt = curve.PointAt(curve.Domain.ParameterAt(t));
                 // val holds the guide parameter. The success flag from ClosestPoint is not
                 // checked.
                 guideCurve.ClosestPoint(pt, out var val);
