@@ -31,7 +31,7 @@ namespace Example
                 arguments.RemoveRange(0, 2);
             }
 
-            if (arguments.Count == 0)
+            if (args.Length == 0)
             {
                 Console.WriteLine(info.Name + ": " + info.Description);
                 Console.WriteLine("usage: Example.exe [--doc FILE.3dm] \"Component\" [NICK=value ...] [-- \"Component\" ...]");
