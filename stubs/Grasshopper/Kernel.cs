@@ -25,10 +25,8 @@ namespace Grasshopper.Kernel
 
     public interface IGH_Param
     {
-        string Name { get; }
         string NickName { get; }
         Type Type { get; }
-        GH_ParamAccess Access { get; }
         bool Optional { get; set; }
         IGH_Structure VolatileData { get; }
         void AddVolatileData(GH_Path path, int index, object data);
@@ -39,11 +37,8 @@ namespace Grasshopper.Kernel
         internal readonly GH_Structure<IGH_Goo> Data = new GH_Structure<IGH_Goo>();
         internal object Default;
 
-        public string Name { get; internal set; }
         public string NickName { get; internal set; }
-        public string Description { get; internal set; }
         public Type Type { get; internal set; }
-        public GH_ParamAccess Access { get; internal set; }
         public bool Optional { get; set; }
         public IGH_Structure VolatileData => Data;
 
@@ -112,7 +107,6 @@ namespace Grasshopper.Kernel
         {
             Name = name;
             NickName = nickname;
-            Description = description;
             Category = category;
             SubCategory = subCategory;
             RegisterInputParams(new GH_InputParamManager(Params.Input));
@@ -121,7 +115,6 @@ namespace Grasshopper.Kernel
 
         public string Name { get; }
         public string NickName { get; }
-        public string Description { get; }
         public string Category { get; }
         public string SubCategory { get; }
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
@@ -192,25 +185,22 @@ namespace Grasshopper.Kernel
 
             internal GH_ParamManager(List<IGH_Param> list) { Params = list; }
 
-            public void AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(object), name, nickname, description, access, null); }
-            public void AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default = null) { Add(new GH_Param(), typeof(string), name, nickname, description, access, @default); }
-            public void AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int? @default = null) { Add(new Param_Integer(), typeof(int), name, nickname, description, access, @default); }
-            public void AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double? @default = null) { Add(new GH_Param(), typeof(double), name, nickname, description, access, @default); }
-            public void AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool? @default = null) { Add(new GH_Param(), typeof(bool), name, nickname, description, access, @default); }
-            public void AddColourParameter(string name, string nickname, string description, GH_ParamAccess access, Color? @default = null) { Add(new GH_Param(), typeof(Color), name, nickname, description, access, @default); }
-            public void AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Point3d), name, nickname, description, access, null); }
-            public void AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Line), name, nickname, description, access, null); }
-            public void AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Curve), name, nickname, description, access, null); }
-            public void AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Mesh), name, nickname, description, access, null); }
-            public void AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(GeometryBase), name, nickname, description, access, null); }
+            public void AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(object), nickname, null); }
+            public void AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default = null) { Add(new GH_Param(), typeof(string), nickname, @default); }
+            public void AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int? @default = null) { Add(new Param_Integer(), typeof(int), nickname, @default); }
+            public void AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double? @default = null) { Add(new GH_Param(), typeof(double), nickname, @default); }
+            public void AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool? @default = null) { Add(new GH_Param(), typeof(bool), nickname, @default); }
+            public void AddColourParameter(string name, string nickname, string description, GH_ParamAccess access, Color? @default = null) { Add(new GH_Param(), typeof(Color), nickname, @default); }
+            public void AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Point3d), nickname, null); }
+            public void AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Line), nickname, null); }
+            public void AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Curve), nickname, null); }
+            public void AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Mesh), nickname, null); }
+            public void AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(GeometryBase), nickname, null); }
 
-            void Add(GH_Param param, Type type, string name, string nickname, string description, GH_ParamAccess access, object @default)
+            void Add(GH_Param param, Type type, string nickname, object @default)
             {
                 param.Type = type;
-                param.Name = name;
                 param.NickName = nickname;
-                param.Description = description;
-                param.Access = access;
                 param.Default = @default;
                 Params.Add(param);
             }

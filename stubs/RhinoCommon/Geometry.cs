@@ -125,8 +125,6 @@ namespace Rhino.Geometry
     {
         public LineCurve(Line line) : this(line.From, line.To) { }
         public LineCurve(Point3d from, Point3d to) : base(new[] { from, to }, new Interval(0, from.DistanceTo(to))) { }
-
-        public Line Line => new Line(PointAtStart, PointAtEnd);
     }
 
     public class PolylineCurve : Curve
@@ -152,7 +150,6 @@ namespace Rhino.Geometry
 
     public class MeshFaceList : List<MeshFace>
     {
-        public int AddFace(int vertex1, int vertex2, int vertex3) { return AddFace(vertex1, vertex2, vertex3, vertex3); }
         public int AddFace(int vertex1, int vertex2, int vertex3, int vertex4) { Add(new MeshFace(vertex1, vertex2, vertex3, vertex4)); return Count - 1; }
     }
 
