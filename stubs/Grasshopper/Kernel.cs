@@ -144,8 +144,11 @@ namespace Grasshopper.Kernel
             lock (Params)
             {
                 lock (messages) messages.Clear();
-                foreach (GH_Param output in Params.Output) output.Data.Branches.Clear();
-                foreach (GH_Param output in Params.Output) output.Data.Paths.Clear();
+                foreach (GH_Param output in Params.Output)
+                {
+                    output.Data.Branches.Clear();
+                    output.Data.Paths.Clear();
+                }
                 foreach (GH_Param input in Params.Input)
                     if (input.Data.DataCount == 0 && input.Default != null) input.AddVolatileData(new GH_Path(0), 0, input.Default);
 

@@ -10,9 +10,9 @@ namespace Rhino.Geometry
     {
         public Point3d(double x, double y, double z) { X = x; Y = y; Z = z; }
 
-        public double X { get; set; }
-        public double Y { get; set; }
-        public double Z { get; set; }
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
 
         public double DistanceTo(Point3d other)
         {
@@ -38,8 +38,8 @@ namespace Rhino.Geometry
     {
         public Line(Point3d from, Point3d to) { From = from; To = to; }
 
-        public Point3d From { get; set; }
-        public Point3d To { get; set; }
+        public Point3d From { get; }
+        public Point3d To { get; }
 
         public override string ToString() { return From + ">" + To; }
     }
@@ -48,8 +48,8 @@ namespace Rhino.Geometry
     {
         public Interval(double t0, double t1) { T0 = t0; T1 = t1; }
 
-        public double T0 { get; set; }
-        public double T1 { get; set; }
+        public double T0 { get; }
+        public double T1 { get; }
 
         public double ParameterAt(double normalizedParameter) { return T0 + normalizedParameter * (T1 - T0); }
     }
@@ -67,7 +67,7 @@ namespace Rhino.Geometry
     {
         public Point(Point3d location) { Location = location; }
 
-        public Point3d Location { get; set; }
+        public Point3d Location { get; }
 
         public override string ToString() { return "Point " + Location; }
     }
