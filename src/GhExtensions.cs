@@ -30,7 +30,7 @@ namespace CORE.Toolbox.Grasshopper
                 foreach (RhinoObject obj in doc.Objects)
                 {
                     geometryList.Add(obj.Geometry.Duplicate());
-                    attributeList.Add(new Attribute(obj.Attributes));
+                    attributeList.Add(new Attribute(obj.Attributes) { LayerName = doc.Layers.FindIndex(obj.Attributes.LayerIndex)?.Name });
                 }
             }
         }

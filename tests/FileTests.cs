@@ -39,6 +39,7 @@ namespace CORE.Toolbox.Tests
             Assert.Equal(new[] { "Point 2,2,0", "LineCurve 0,0,0>1,0,0", "PolylineCurve 0,0,0>1,1,0>2,0,0" }, import.Out("G").Select(g => g.ToString()));
             var attributes = import.Out("A").Cast<Attribute>().ToList();
             Assert.All(attributes, a => Assert.Equal("part", a.Name));
+            Assert.All(attributes, a => Assert.Equal("walls", a.LayerName));
             Assert.All(attributes, a => Assert.Equal("brick", a.GetUserString("type")));
             Assert.Equal(3, attributes.Select(a => a.ObjectId).Distinct().Count());
         }

@@ -52,7 +52,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
             {
               GeometryList.Add(o.Geometry.Duplicate());
             }
-            AttributeList.Add(new Attribute(o.Attributes));
+            AttributeList.Add(new Attribute(o.Attributes) { LayerName = file3Dm.AllLayers.FindIndex(o.Attributes.LayerIndex)?.Name });
           }
         }
 
