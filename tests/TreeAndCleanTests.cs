@@ -28,11 +28,11 @@ namespace CORE.Toolbox.Tests
         public void Item_by_branch_indices_checks_the_branch_then_the_item_in_that_branch()
         {
             var tree = Tree(new object[] { "a", "b", "c" }, new object[] { "d" });
-            Assert.Equal(new object[] { "d" }, Run(new GH_ItemIndex(), ("T", tree), ("B", 1), ("I", 0)).Out("R"));
+            Assert.Equal(new object[] { "a", "d" }, Run(new GH_ItemIndex(), ("T", tree), ("B", new[] { 0, 1 }), ("I", 0)).Out("R"));
 
-            var shortBranch = Run(new GH_ItemIndex(), ("T", tree), ("B", 1), ("I", 1));
+            var shortBranch = Run(new GH_ItemIndex(), ("T", tree), ("B", new[] { 1, 0 }), ("I", 1));
             Assert.Contains("Item index", shortBranch.RuntimeMessages(GH_RuntimeMessageLevel.Error).Single());
-            Assert.Empty(shortBranch.Out("R"));
+            Assert.Equal(new object[] { "b" }, shortBranch.Out("R"));
 
             var noBranch = Run(new GH_ItemIndex(), ("T", tree), ("B", 2), ("I", 0));
             Assert.Contains("Branch index", noBranch.RuntimeMessages(GH_RuntimeMessageLevel.Error).Single());
@@ -41,11 +41,12 @@ namespace CORE.Toolbox.Tests
         [Fact]
         public void Clean_duplicate_points_keeps_the_first_of_each_cluster()
         {
-            var points = new[] { new Point3d(0, 0, 0), new Point3d(0.005, 0, 0), new Point3d(1, 0, 0) };
+            var points = Tree(new object[] { new Point3d(0, 0, 0), new Point3d(0.005, 0, 0), new Point3d(1, 0, 0) }, new object[] { new Point3d(1, 0, 0) });
             var component = Run(new GH_CleanDuplicatePoints(), ("P", points), ("T", 0.01));
-            Assert.Equal(new[] { "0,0,0", "1,0,0" }, component.Out("P").Select(p => p.ToString()));
-            Assert.Equal(new object[] { 0, 0, 1 }, component.Out("I"));
-            Assert.Equal(new object[] { true, false, true }, component.Out("S"));
+            Assert.Equal(new[] { "0,0,0", "1,0,0" }, component.Out("P", 0).Select(p => p.ToString()));
+            Assert.Equal(new object[] { 0, 0, 1 }, component.Out("I", 0));
+            Assert.Equal(new object[] { true, false, true }, component.Out("S", 0));
+            Assert.Equal(new object[] { true }, component.Out("S", 1));
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stand-in for Grasshopper.Kernel: components, their parameters and the data access of one solve.
+// Stand-in for Grasshopper.Kernel: components, their parameters and the data access of each solve.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +39,7 @@ namespace Grasshopper.Kernel
 
         public string NickName { get; internal set; }
         public Type Type { get; internal set; }
+        public GH_ParamAccess Access { get; internal set; }
         public bool Optional { get; set; }
         public IGH_Structure VolatileData => Data;
 
@@ -138,7 +139,8 @@ namespace Grasshopper.Kernel
             lock (messages) return messages.Where(m => m.Key == level).Select(m => m.Value).ToList();
         }
 
-        /// <summary>One solution: defaults fill empty inputs, a required input without data skips the solve.</summary>
+        /// <summary>One solution: defaults fill empty inputs, a required input without data skips it, and the
+        /// component is solved once per branch of its item and list inputs and per item of its item inputs.</summary>
         public void ComputeData()
         {
             lock (Params)
@@ -159,9 +161,19 @@ namespace Grasshopper.Kernel
                     return;
                 }
 
-                RunCount = 1;
-                try { SolveInstance(new GH_StructureIterator(this)); }
-                catch (Exception e) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception:" + e.Message); }
+                var iterated = Params.Input.Cast<GH_Param>().Where(p => p.Access != GH_ParamAccess.tree && p.Data.DataCount > 0).ToList();
+                var widest = iterated.OrderByDescending(p => p.Data.Paths.Count).FirstOrDefault();
+                RunCount = 0;
+                for (var branch = 0; branch < (widest?.Data.Paths.Count ?? 1); branch++)
+                {
+                    var items = iterated.Where(p => p.Access == GH_ParamAccess.item).Select(p => GH_StructureIterator.Branch(p, branch).Count).DefaultIfEmpty(1).Max();
+                    for (var item = 0; item < items; item++)
+                    {
+                        RunCount++;
+                        try { SolveInstance(new GH_StructureIterator(this, branch, item, items, widest?.Data.Paths[branch] ?? new GH_Path(0))); }
+                        catch (Exception e) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception:" + e.Message); }
+                    }
+                }
             }
         }
 
@@ -188,34 +200,50 @@ namespace Grasshopper.Kernel
 
             internal GH_ParamManager(List<IGH_Param> list) { Params = list; }
 
-            public void AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(object), nickname, null); }
-            public void AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default = null) { Add(new GH_Param(), typeof(string), nickname, @default); }
-            public void AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int? @default = null) { Add(new Param_Integer(), typeof(int), nickname, @default); }
-            public void AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double? @default = null) { Add(new GH_Param(), typeof(double), nickname, @default); }
-            public void AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool? @default = null) { Add(new GH_Param(), typeof(bool), nickname, @default); }
-            public void AddColourParameter(string name, string nickname, string description, GH_ParamAccess access, Color? @default = null) { Add(new GH_Param(), typeof(Color), nickname, @default); }
-            public void AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Point3d), nickname, null); }
-            public void AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Line), nickname, null); }
-            public void AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Curve), nickname, null); }
-            public void AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Mesh), nickname, null); }
-            public void AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(GeometryBase), nickname, null); }
+            public void AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(object), nickname, access, null); }
+            public void AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string @default = null) { Add(new GH_Param(), typeof(string), nickname, access, @default); }
+            public void AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int? @default = null) { Add(new Param_Integer(), typeof(int), nickname, access, @default); }
+            public void AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double? @default = null) { Add(new GH_Param(), typeof(double), nickname, access, @default); }
+            public void AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool? @default = null) { Add(new GH_Param(), typeof(bool), nickname, access, @default); }
+            public void AddColourParameter(string name, string nickname, string description, GH_ParamAccess access, Color? @default = null) { Add(new GH_Param(), typeof(Color), nickname, access, @default); }
+            public void AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Point3d), nickname, access, null); }
+            public void AddLineParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Line), nickname, access, null); }
+            public void AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Curve), nickname, access, null); }
+            public void AddMeshParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(Mesh), nickname, access, null); }
+            public void AddGeometryParameter(string name, string nickname, string description, GH_ParamAccess access) { Add(new GH_Param(), typeof(GeometryBase), nickname, access, null); }
 
-            void Add(GH_Param param, Type type, string nickname, object @default)
+            void Add(GH_Param param, Type type, string nickname, GH_ParamAccess access, object @default)
             {
                 param.Type = type;
                 param.NickName = nickname;
+                param.Access = access;
                 param.Default = @default;
                 Params.Add(param);
             }
         }
     }
 
-    /// <summary>The data access of one solve: inputs are cast to what the component asks for.</summary>
+    /// <summary>The data access of one solve: branch and item of the inputs, cast to what the component asks for.</summary>
     class GH_StructureIterator : IGH_DataAccess
     {
         readonly GH_Component component;
+        readonly int branch, item, items;
+        readonly GH_Path path;
 
-        public GH_StructureIterator(GH_Component component) { this.component = component; }
+        public GH_StructureIterator(GH_Component component, int branch, int item, int items, GH_Path path)
+        {
+            this.component = component;
+            this.branch = branch;
+            this.item = item;
+            this.items = items;
+            this.path = path;
+        }
+
+        // The input's branch of this solve, its last branch repeating; nothing when it has no data
+        internal static List<IGH_Goo> Branch(GH_Param input, int branch)
+        {
+            return input.Data.DataCount == 0 ? new List<IGH_Goo>() : input.Data.Branches[Math.Min(branch, input.Data.Branches.Count - 1)];
+        }
 
         bool Cast<T>(IGH_Goo goo, out T target)
         {
@@ -226,7 +254,8 @@ namespace Grasshopper.Kernel
 
         public bool GetData<T>(int index, ref T destination)
         {
-            var goo = component.Params.Input[index].VolatileData.AllData(true).FirstOrDefault();
+            var data = Branch((GH_Param)component.Params.Input[index], branch);
+            var goo = data.Count == 0 ? null : data[Math.Min(item, data.Count - 1)];
             if (goo == null || !Cast(goo, out T value)) return false;
             destination = value;
             return true;
@@ -235,8 +264,8 @@ namespace Grasshopper.Kernel
         public bool GetDataList<T>(int index, List<T> list)
         {
             var count = list.Count;
-            foreach (var goo in component.Params.Input[index].VolatileData.AllData(true))
-                if (Cast(goo, out T value)) list.Add(value);
+            foreach (var goo in Branch((GH_Param)component.Params.Input[index], branch))
+                if (goo != null && Cast(goo, out T value)) list.Add(value);
             return list.Count > count;
         }
 
@@ -256,14 +285,14 @@ namespace Grasshopper.Kernel
         public bool SetData(int paramIndex, object data)
         {
             if (data == null) return false;
-            var output = component.Params.Output[paramIndex];
-            output.AddVolatileData(new GH_Path(0), output.VolatileData.DataCount, data);
+            ((GH_Param)component.Params.Output[paramIndex]).Data.Append(GH_Convert.ToGoo(data), path);
             return true;
         }
 
         public bool SetDataList(int paramIndex, IEnumerable data)
         {
-            foreach (var item in data) SetData(paramIndex, item);
+            var target = items == 1 ? path : new GH_Path(path.Indices.Concat(new[] { item }).ToArray());
+            foreach (var value in data) if (value != null) ((GH_Param)component.Params.Output[paramIndex]).Data.Append(GH_Convert.ToGoo(value), target);
             return true;
         }
 
