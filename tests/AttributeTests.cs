@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using CORE.Toolbox.Grasshopper;
@@ -59,6 +60,11 @@ namespace CORE.Toolbox.Tests
             var styled = (Attribute)material.Out("A").Single();
             Assert.Equal(Color.Red.ToArgb(), styled.StrokeColor.ToArgb());
             Assert.Equal(new[] { 1.0, -0.5 }, styled.StrokePatternList);
+
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { Assert.Equal(new[] { 1.0, -0.5 }, ((Attribute)Run(new GH_SetGraphics(), ("P", new[] { 1.0, 0.5 })).Out("A").Single()).StrokePatternList); }
+            finally { CultureInfo.CurrentCulture = culture; }
 
             var geometry = new List<IGH_Goo> { new GH_ObjectWrapper(new Point3d(0, 0, 0)), new GH_ObjectWrapper(new Line(new Point3d(0, 0, 0), new Point3d(1, 0, 0))) };
             using (var doc = GhExtensions.CompileRhDoc(geometry, new List<Attribute> { styled }))

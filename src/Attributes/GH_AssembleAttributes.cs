@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using Grasshopper.Kernel;
 using Rhino;
@@ -198,7 +199,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Attributes
       if (DA.GetData(2, ref strW)) att.StrokeWeight = strW;
 
       List<double> strP = new List<double>();
-      if (DA.GetDataList(3, strP)) att.StrokePattern = string.Join(",", strP);
+      if (DA.GetDataList(3, strP)) att.StrokePattern = string.Join(",", strP.ConvertAll(p => p.ToString(CultureInfo.InvariantCulture)));
 
       Color objC = Color.Black;
       if (DA.GetData(4, ref objC)) att.ObjColor = objC;

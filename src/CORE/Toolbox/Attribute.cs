@@ -3,6 +3,7 @@ using Rhino.DocObjects;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 
 namespace CORE.Toolbox
@@ -196,10 +197,10 @@ namespace CORE.Toolbox
                 foreach (string s in pattern.Split(','))
                 {
                     if (positive)
-                        list.Add(Convert.ToDouble(s));
+                        list.Add(Convert.ToDouble(s, CultureInfo.InvariantCulture));
 
                     if (!positive)
-                        list.Add(-Convert.ToDouble(s));
+                        list.Add(-Convert.ToDouble(s, CultureInfo.InvariantCulture));
 
                     positive = !positive;
                 }
