@@ -37,7 +37,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
       bool import = false;
       DA.GetData(1, ref import);
       if (!File.Exists(filePath)) return;
-      if (Path.GetExtension(filePath) != ".dwg" && Path.GetExtension(filePath) != ".dxf") return;
+      if (Path.GetExtension(filePath).ToLowerInvariant() != ".dwg" && Path.GetExtension(filePath).ToLowerInvariant() != ".dxf") return;
 
       if (import)
       {

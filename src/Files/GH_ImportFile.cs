@@ -38,7 +38,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
       if (!File.Exists(filePath)) return;
 
       // check ext.
-      string x = Path.GetExtension(filePath);
+      string x = Path.GetExtension(filePath).ToLowerInvariant();
       var ValidExtension = false;
       foreach (Constants.Extensions ext in Enum.GetValues(typeof(Constants.Extensions)))
       {

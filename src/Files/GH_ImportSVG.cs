@@ -34,7 +34,7 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
       bool import = false;
       DA.GetData(1, ref import);
       if (!File.Exists(filePath)) return;
-      if (Path.GetExtension(filePath) != ".svg") return;
+      if (Path.GetExtension(filePath).ToLowerInvariant() != ".svg") return;
 
       if (import)
       {
