@@ -46,6 +46,11 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
         List<Attribute> AttributeList = new List<Attribute>();
         using (File3dm file3Dm = File3dm.Read(filePath))
         {
+          if (file3Dm == null)
+          {
+            AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not read " + filePath);
+            return;
+          }
           foreach (File3dmObject o in file3Dm.Objects)
           {
             if (o.Geometry != null)
