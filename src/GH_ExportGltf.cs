@@ -55,11 +55,12 @@ namespace CORE.Toolbox.Grasshopper.Components
             if (execute)
             {
                 RhinoDoc newDocument = GhExtensions.CompileRhDoc(meshes, new List<Attribute>());
-                newDocument.Export(newFilePath);
+                bool exported = newDocument.Export(newFilePath);
                 newDocument.Dispose();
 
                 // Send back the path of the new GLTF file
-                DA.SetData(0, newFilePath);
+                if (exported) { DA.SetData(0, newFilePath); }
+                else { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not export " + newFilePath); }
             }
         }
 

@@ -61,13 +61,14 @@ namespace CORE.Toolbox.Grasshopper.Components
             if (execute)
             {
                 RhinoDoc newDocument = GhExtensions.CompileRhDoc(geometries,attributes);
-                newDocument.Export(newFilePath);
+                bool exported = newDocument.Export(newFilePath);
 
                 // Dispose the new rhino document
                 newDocument.Dispose();
 
                 // Send back the path of the new OBJ file
-                DA.SetData(0, newFilePath);
+                if (exported) { DA.SetData(0, newFilePath); }
+                else { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not export " + newFilePath); }
             }
         }
 
