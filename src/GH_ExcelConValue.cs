@@ -83,15 +83,19 @@ namespace CORE.Toolbox.Grasshopper.Components
                 bool useSetting = DA.GetData(6, ref settings);
 
                 Excel excel = new Excel(excelWorkbookFilepath, excelWorksheetName);
+                string rangeAddress;
 
-                if (useSetting) { excel.SetSettings(settings); }
+                try
+                {
+                    if (useSetting) { excel.SetSettings(settings); }
 
-                excel.ClearConditions(excelRange);
+                    excel.ClearConditions(excelRange);
 
-                string rangeAddress = excel.SetConditionalValue(excelRange, (Excel.Conditions)excelConType, excelValue, clr);
+                    rangeAddress = excel.SetConditionalValue(excelRange, (Excel.Conditions)excelConType, excelValue, clr);
 
-                excel.Save();
-                excel.Close();
+                    excel.Save();
+                }
+                finally { excel.Close(); }
 
                 DA.SetData(0, rangeAddress);
             }

@@ -67,14 +67,18 @@ namespace CORE.Toolbox.Grasshopper.Components
                 if (!DA.GetData(3, ref getLive)) { return; }
 
                 Excel excel = new Excel(excelWorkbookFilepath, excelWorksheetName);
-                if (useSettings) { excel.SetSettings(excelSettings); }
+                GH_Structure<GH_String> data;
+                try
+                {
+                    if (useSettings) { excel.SetSettings(excelSettings); }
 
-                GH_Structure<GH_String> data = excel.GetData(excelRange);
-                if (getLive) { excel.GoLive(this); }
+                    data = excel.GetData(excelRange);
+                    if (getLive) { excel.GoLive(this); }
 
-                excel.Save();
-                excel.Clear();
-                excel.Close();
+                    excel.Save();
+                    excel.Clear();
+                }
+                finally { excel.Close(); }
 
                 DA.SetDataTree(0, data);
             }

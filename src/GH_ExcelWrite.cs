@@ -65,13 +65,17 @@ namespace CORE.Toolbox.Grasshopper.Components
                 if (!DA.GetDataList(2, attributes)) { return; }
 
                 Excel excel = new Excel(excelWorkbookFilepath, excelWorksheetName);
-                if (useSettings) { excel.SetSettings(settings); }
+                string rangeAddress;
+                try
+                {
+                    if (useSettings) { excel.SetSettings(settings); }
 
-                excel.Clear();
-                string rangeAddress = excel.SetData(attributes, excelStart);
+                    excel.Clear();
+                    rangeAddress = excel.SetData(attributes, excelStart);
 
-                excel.Save();
-                excel.Close();
+                    excel.Save();
+                }
+                finally { excel.Close(); }
 
                 DA.SetData(0, $"{excelStart}:{rangeAddress}");
             }

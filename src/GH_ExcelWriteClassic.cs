@@ -71,13 +71,17 @@ namespace CORE.Toolbox.Grasshopper.Components
                 foreach (List<GH_String> row in data.Branches) { grid.Add(row); }
 
                 Excel excel = new Excel(excelWorkbookFilepath, excelWorksheetName);
-                if (useSettings) { excel.SetSettings(settings); }
+                string rangeAddress;
+                try
+                {
+                    if (useSettings) { excel.SetSettings(settings); }
 
-                excel.Clear();
-                string rangeAddress = excel.SetData(grid, excelStart);
+                    excel.Clear();
+                    rangeAddress = excel.SetData(grid, excelStart);
 
-                excel.Save();
-                excel.Close();
+                    excel.Save();
+                }
+                finally { excel.Close(); }
 
                 DA.SetData(0, $"{excelStart}:{rangeAddress}");
             }
