@@ -49,7 +49,7 @@ namespace CORE.Toolbox.Grasshopper.Components
             
             // use a default name
             string fileName = DateTime.UtcNow.ToString("yyyy-dd-M_HH-mm-ss");
-            bool namExists = DA.GetData(3, ref fileName);
+            bool nameExists = DA.GetData(3, ref fileName);
 
             // Check for execution
             bool execute = false;

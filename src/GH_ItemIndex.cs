@@ -30,31 +30,31 @@ namespace CORE.Toolbox.Grasshopper.Components
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             var tree = new GH_Structure<IGH_Goo>();
-            var index1 = 0;
-            var index2 = 0;
+            var branchIndex = 0;
+            var itemIndex = 0;
 
             DA.GetDataTree(0, out tree);
-            DA.GetData(1, ref index1);
-            DA.GetData(2, ref index2);
+            DA.GetData(1, ref branchIndex);
+            DA.GetData(2, ref itemIndex);
 
             // The branch index is validated first, because the item check needs that branch's
             // count.
-            if (index1 < 0 || index1 >= tree.Branches.Count)
+            if (branchIndex < 0 || branchIndex >= tree.Branches.Count)
             {
                 this.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Branch index must be non-negative and smaller than the total number of branches in the tree");
                 return;
             }
 
-            var branch = tree.Branches[index1];
+            var branch = tree.Branches[branchIndex];
             // Branches may differ in length. With branches of 3 and 1 items, branch 1 item 0 is
             // valid, but branch 1 item 1 adds this error and returns with no output.
-            if (index2 < 0 || index2 >= branch.Count)
+            if (itemIndex < 0 || itemIndex >= branch.Count)
             {
                 this.AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Item index must be non-negative and smaller than the total number of items in the branch");
                 return;
             }
 
-            DA.SetData(0, branch[index2]);
+            DA.SetData(0, branch[itemIndex]);
         }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.LORVELOR_Path_Item_01;

@@ -38,11 +38,11 @@ namespace CORE.Toolbox.Grasshopper.Components.Files
       if (!File.Exists(filePath)) return;
 
       // check ext.
-      string x = Path.GetExtension(filePath).ToLowerInvariant();
+      string extension = Path.GetExtension(filePath).ToLowerInvariant();
       var ValidExtension = false;
       foreach (Constants.Extensions ext in Enum.GetValues(typeof(Constants.Extensions)))
       {
-        if ("." + ext.ToString().TrimStart('_') == x) ValidExtension = true;
+        if ("." + ext.ToString().TrimStart('_') == extension) ValidExtension = true;
       }
 
       if (!ValidExtension) return;
