@@ -27,7 +27,7 @@ namespace CORE.Toolbox.Grasshopper.Components
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            var tree = new GH_Structure<IGH_Goo>();
+            GH_Structure<IGH_Goo> tree;
             var index = 0;
 
             DA.GetDataTree(0, out tree);

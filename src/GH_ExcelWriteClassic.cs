@@ -64,7 +64,7 @@ namespace CORE.Toolbox.Grasshopper.Components
                 bool useSettings = DA.GetData(4, ref settings);
 
                 // Values last
-                GH_Structure < GH_String> data = new GH_Structure<GH_String>();
+                GH_Structure<GH_String> data;
                 List<List<GH_String>> grid = new List<List<GH_String>>();
                 if (!DA.GetDataTree(2, out data)) { return; }
 

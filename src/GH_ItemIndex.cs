@@ -29,7 +29,7 @@ namespace CORE.Toolbox.Grasshopper.Components
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            var tree = new GH_Structure<IGH_Goo>();
+            GH_Structure<IGH_Goo> tree;
             var branchIndex = 0;
             var itemIndex = 0;
 

@@ -61,8 +61,7 @@ namespace CORE.Toolbox.Grasshopper.Components
             var outCurveTree = new DataTree<Curve>();
             var outPointTree = new DataTree<Point3d>();
 
-            var myCurveLockObject = new object();
-            var myPointLockObject = new object();
+            var treeLock = new object();
 
             // DataTree is filled from several threads, so every Add is inside the lock. The path
             // carries i, so a branch keeps its point index whatever order the threads finish in.
@@ -79,7 +78,7 @@ namespace CORE.Toolbox.Grasshopper.Components
                 {
                     if (pt.DistanceTo(curve.PointAtStart) <= tol || pt.DistanceTo(curve.PointAtEnd) <= tol)
                     {
-                        lock (myCurveLockObject)
+                        lock (treeLock)
                         {
                             outCurveTree.Add(curve, newPath);
 
