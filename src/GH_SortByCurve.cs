@@ -75,8 +75,8 @@ namespace CORE.Toolbox.Grasshopper.Components
             Array.Sort(arrDistance, arrIndex);
 
             var sortedCrv = new List<Curve>();
-            foreach (var index2 in arrIndex)
-                sortedCrv.Add(crvList[index2]);
+            foreach (var originalIndex in arrIndex)
+                sortedCrv.Add(crvList[originalIndex]);
 
             //Set outputs
             DA.SetDataList(0, sortedCrv);
